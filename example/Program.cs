@@ -47,7 +47,7 @@ public static class Scenes
                 Input.mouseButton = false;
                 break;
             case "click":
-                Buttons[w[1]]();
+                Buttons.GetValueOrDefault(w[1])?.Invoke();
                 break;
             case "wait":
                 Frames(Mathf.RoundToInt(Number(1) * 60));
