@@ -8,20 +8,20 @@ public class CFX_AutoStopLoopedEffect : MonoBehaviour
 {
     public float effectDuration = 2.5f;
 
-    float d;
+    float timeLeft;
 
     void OnEnable()
     {
-        d = effectDuration;
+        timeLeft = effectDuration;
     }
 
     void Update()
     {
-        if (d > 0)
+        if (timeLeft > 0)
         {
-            d -= Time.deltaTime;
-            // Fires once: d then stays at or below zero until the next enable.
-            if (d <= 0)
+            timeLeft -= Time.deltaTime;
+            // Fires once: timeLeft then stays at or below zero until the next enable.
+            if (timeLeft <= 0)
             {
                 GetComponent<ParticleSystem>().Stop(true);
                 CFX_Demo_Translate move = gameObject.GetComponent<CFX_Demo_Translate>();
